@@ -107,7 +107,7 @@ public sealed class EfMessageStore : IMessageStore
         }
         if (query.Stage is { } stage)
         {
-            q = q.Where(r => (int)r.Stage == (int)stage);
+            q = q.Where(r => r.Stage == stage);
         }
         if (query.SourceProtocol is { } protocol)
         {
