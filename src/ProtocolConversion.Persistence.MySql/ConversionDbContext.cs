@@ -1,7 +1,5 @@
 using ProtocolConversion.Abstractions.Messages;
-using ProtocolConversion.Abstractions.Storage;
 using Microsoft.EntityFrameworkCore;
-using Microsoft.EntityFrameworkCore.ValueGeneration;
 
 namespace ProtocolConversion.Persistence.MySql;
 
